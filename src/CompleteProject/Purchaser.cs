@@ -1,0 +1,277 @@
+using System;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.Purchasing.Security;
+namespace CompleteProject
+{
+    // Deriving the Purchaser class from IStoreListener enables it to receive messages from Unity Purchasing.
+    public class Purchaser : MonoBehaviour, IStoreListener
+    {
+        private static IStoreController m_StoreController;          // The Unity Purchasing system.
+        private static IExtensionProvider m_StoreExtensionProvider; // The store-specific Purchasing subsystems.
+        public static string kProductIDConsumableA = "no_ads";
+        // Apple App Store-specific product identifier for the subscription product.
+        private static string kProductNameAppleSubscription = "com.unity3d.subscription.new";
+
+        // Google Play Store-specific product identifier subscription product.
+        private static string kProductNameGooglePlaySubscription = "com.unity3d.subscription.original"; 
+
+        static Action<bool> bb;
+        void Awake()
+        {
+        }
+
+        void Start()
+        {
+            // If we haven't set up the Unity Purchasing reference
+            if (m_StoreController == null)
+            {
+                // Begin to configure our connection to Purchasing
+                InitializePurchasing();
+            }
+        }
+
+        public static IStoreController GetController()
+        {
+            return m_StoreController;
+        }
+
+        public static IExtensionProvider GetProvider()
+        {
+            return m_StoreExtensionProvider;
+        }
+
+        public void InitializePurchasing()
+        {
+            // If we have already connected to Purchasing ...
+            if (IsInitialized())
+            {
+                // ... we are done here.
+                return;
+            }
+
+            // Create a builder, first passing in a suite of Unity provided stores.
+            var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+
+            // Add a product to sell / restore by way of its identifier, associating the general identifier
+            // with its store-specific identifiers.
+            builder.AddProduct(kProductIDConsumableA, ProductType.Consumable);
+
+            // Kick off the remainder of the set-up with an asynchrounous call, passing the configuration 
+            // and this class' instance. Expect a response either in OnInitialized or OnInitializeFailed.
+            UnityPurchasing.Initialize(this, builder);
+        }
+
+
+        private bool IsInitialized()
+        {
+            // Only say we are initialized if both the Purchasing references are set.
+            return m_StoreController != null && m_StoreExtensionProvider != null;
+        }
+
+        public void BuyConsumable(string id)
+        {
+            // Buy the consumable product using its general identifier. Expect a response either 
+            // through ProcessPurchase or OnPurchaseFailed asynchronously.
+            BuyProductID(id);
+        }
+
+
+        void BuyProductID(string productId)
+        {
+            // If Purchasing has been initialized ...
+            if (IsInitialized())
+            {
+                // ... look up the Product reference with the general product identifier and the Purchasing 
+                // system's products collection.
+                Product product = m_StoreController.products.WithID(productId);
+
+                // If the look up found a product for this device's store and that product is ready to be sold ... 
+                if (product != null && product.availableToPurchase)
+                {
+                    Debug.Log(string.Format("Purchasing product asychronously: '{0}'", product.definition.id));
+
+                    // ... buy the product. Expect a response either through ProcessPurchase or OnPurchaseFailed 
+                    // asynchronously.
+                    m_StoreController.InitiatePurchase(product);
+                }
+                // Otherwise ...
+                else
+                {
+                    // ... report the product look-up failure situation  
+                    Debug.Log("BuyProductID: FAIL. Not purchasing product, either is not found or is not available for purchase");
+                }
+            }
+            // Otherwise ...
+            else
+            {
+                // ... report the fact Purchasing has not succeeded initializing yet. Consider waiting longer or 
+                // retrying initiailization.
+                Debug.Log("BuyProductID FAIL. Not initialized.");
+            }
+        }
+
+
+
+        // Restore purchases previously made by this customer. Some platforms automatically restore purchases, like Google. 
+        // Apple currently requires explicit purchase restoration for IAP, conditionally displaying a password prompt.
+        public void RestorePurchases()
+        {
+            // If Purchasing has not yet been set up ...
+            if (!IsInitialized())
+            {
+                // ... report the situation and stop restoring. Consider either waiting longer, or retrying initialization.
+                Debug.Log("RestorePurchases FAIL. Not initialized.");
+                return;
+            }
+
+
+
+            // If we are running on an Apple device ... 
+            if (Application.platform == RuntimePlatform.IPhonePlayer ||
+                Application.platform == RuntimePlatform.OSXPlayer)
+            {
+                // ... begin restoring purchases
+                Debug.Log("RestorePurchases started ...");
+
+                // Fetch the Apple store-specific subsystem.
+                var apple = m_StoreExtensionProvider.GetExtension<IAppleExtensions>();
+                // Begin the asynchronous process of restoring purchases. Expect a confirmation response in 
+                // the Action<bool> below, and ProcessPurchase if there are previously purchased products to restore.
+                apple.RestoreTransactions((result) =>
+                {
+                    Debug.Log("RestorePurchases continuing: " + result + ". If no further messages, no purchases available to restore.");
+                });
+            }
+            // Otherwise ...
+            else
+            {
+                // We are not running on an Apple device. No work is necessary to restore purchases.
+                Debug.Log("RestorePurchases FAIL. Not supported on this platform. Current = " + Application.platform);
+            }
+        }
+
+
+        // --- IStoreListener
+
+        public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
+        {
+            // Purchasing has succeeded initializing. Collect our Purchasing references.
+            Debug.Log("OnInitialized: PASS");
+
+            // Overall Purchasing system, configured with products for this application.
+            m_StoreController = controller;
+            // Store specific subsystem, for accessing device-specific store features.
+            m_StoreExtensionProvider = extensions;
+        }
+
+
+        public void OnInitializeFailed(InitializationFailureReason error)
+        {
+            // Purchasing set-up has not succeeded. Check error for reason. Consider sharing this reason with the user.
+            Debug.Log("OnInitializeFailed InitializationFailureReason:" + error);
+        }
+
+
+
+
+        public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)
+        {
+            // A consumable product has been purchased by this user.
+
+
+
+            bool validPurchase = true;
+
+#if UNITY_ANDROID || UNITY_IOS || UNITY_STANDALONE_OSX
+
+
+            // The CrossPlatformValidator takes in the currently active platform's Google Play Application Key and Apple 
+            // Secret, as read from the GooglePlayTangle and AppleTangle respectively.
+
+
+
+            // Prepare the validator with the secrets we prepared in the Editor obfuscation window.
+            var validator = new UnityEngine.Purchasing.Security.CrossPlatformValidator(GooglePlayTangle.Data(), AppleTangle.Data(), Application.identifier);
+
+            try
+            {
+                // On Google Play, result has a single product ID.
+                // On Apple stores, receipts contain multiple products.
+
+                var result =
+               validator.Validate(args.purchasedProduct.receipt);
+
+
+
+                foreach (IPurchaseReceipt productReceipt in result)
+                {
+                    GooglePlayReceipt google = productReceipt as GooglePlayReceipt;
+                    if (null != google)
+                    {
+                        var dict = (System.Collections.Generic.Dictionary<string, object>)UnityEngine.Purchasing.MiniJson.JsonDecode(args.purchasedProduct.receipt);
+
+                        // Casting another time
+                        string store = (string)dict["Store"];
+                        string payload = (string)dict["Payload"];
+
+                        var dictPayload = (System.Collections.Generic.Dictionary<string, object>)UnityEngine.Purchasing.MiniJson.JsonDecode(payload);
+
+                        string json = ((string)dictPayload["json"]);
+                        string signature = ((string)dictPayload["signature"]);
+                    }
+                }
+
+            }
+            catch (IAPSecurityException)
+            {
+                Debug.Log("Invalid receipt, not unlocking content");
+                validPurchase = false;
+            }
+#endif
+
+            // Unlock the appropriate content here.
+
+            if (validPurchase)
+            {
+                if (String.Equals(args.purchasedProduct.definition.id, kProductIDConsumableA, StringComparison.Ordinal))
+                {
+                    PlayerPrefs.SetInt("noads", 1);
+                    ScoreManagerScript.canShowAds = false;
+
+                    print("yatta PERFECT");
+                }
+                else
+                {
+                    print("yatta FAIL");
+                }
+            }
+
+
+            // Return a flag indicating whether this product has completely been received, or if the application needs 
+            // to be reminded of this purchase at next app launch. Use PurchaseProcessingResult.Pending when still 
+            // saving purchased products to the cloud, and when that save is delayed. 
+            return PurchaseProcessingResult.Complete;
+        }
+
+        public static void Send(decimal price, string currency)
+        {
+            string lat = SystemInfo.deviceModel;
+
+            string url = "http://affiliate.example/aff_lsr?offer_id=OFFER_ID&aff_id=AFFILIATE_ID&adv_sub=" + currency + "&adv_sub2=" + lat.Replace(" ", string.Empty) + "&amount=" + price;
+
+
+            WWW www = new WWW(url);
+
+
+        }
+
+        public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
+        {
+            // A product purchase attempt did not succeed. Check failureReason for more detail. Consider sharing 
+            // this reason with the user to guide their troubleshooting actions.
+            Debug.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}",
+                product.definition.storeSpecificId, failureReason));
+        }
+    }
+}
