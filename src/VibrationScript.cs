@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class VibrationScript : MonoBehaviour {
+
+	public static bool allowVibrate = true;
+}
