@@ -14,8 +14,8 @@ public class CalendarScript : MonoBehaviour {
 
 	void Awake(){
 		// On first install the first reward becomes due 90 seconds later.
-		if (PlayerPrefs.GetInt ("firstTime", 0) == 0) {
-			PlayerPrefs.SetInt ("firstTime", 1);
+		if (PlayerPrefs.GetInt ("firstTimeCalendar", 0) == 0) {
+			PlayerPrefs.SetInt ("firstTimeCalendar", 1);
 			FirstTimer ();
 		} 
 	}
