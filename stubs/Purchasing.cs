@@ -49,15 +49,12 @@ namespace UnityEngine.Purchasing {
 		void InitiatePurchase(Product product);
 	}
 
-	public interface IStoreExtension {
-	}
-
-	public interface IAppleExtensions : IStoreExtension {
+	public interface IAppleExtensions {
 		void RestoreTransactions(Action<bool> callback);
 	}
 
 	public interface IExtensionProvider {
-		T GetExtension<T>() where T : IStoreExtension;
+		T GetExtension<T>();
 	}
 
 	public class StandardPurchasingModule {
@@ -102,7 +99,7 @@ namespace UnityEngine.Purchasing {
 				}
 			}
 
-			public T GetExtension<T>() where T : IStoreExtension {
+			public T GetExtension<T>() {
 				return default(T);
 			}
 		}
