@@ -275,16 +275,16 @@ public class GameScene {
 		Console.WriteLine("labels: " + string.Join(", ", named.Values.Select(g => g.GetComponent<Text>()).Where(t => t != null && t.text != "").Select(t => t.gameObject.name + " \"" + t.text + "\"")));
 		Console.WriteLine("showing: " + string.Join(" ", named.Values.Where(g => popups.Contains(g.name.TrimEnd("0123456789".ToCharArray())) && g.activeInHierarchy).Select(g => g.name)));
 		Console.WriteLine("images: " + string.Join(" ", named.Values.Select(g => g.GetComponent<Image>()).Where(i => i != null && i.enabled).Select(i => i.gameObject.name)) +
-			"; continue circle " + scoreManager.circleBlue.fillAmount.ToString("0.00") + "; gift button " + (starsGame.buttonGift.enabled ? "on" : "off") + "; banner " + (AdinCube.Banner.shown ? "shows" : "hidden"));
+			"; continue circle " + scoreManager.circleBlue.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) + "; gift button " + (starsGame.buttonGift.enabled ? "on" : "off") + "; banner " + (AdinCube.Banner.shown ? "shows" : "hidden"));
 		Console.WriteLine("animations: " + string.Join(" ", named.Values.Select(g => g.GetComponent<Animator>()).Where(a => a != null && a.state != null).Select(a => a.gameObject.name + "=" + a.state)));
 		if (panelSkins.allGO.activeInHierarchy) {
 			Console.WriteLine("skins panel, dimmed: " + string.Join(" ", Enumerable.Range(0, 35).Where(i => !panelSkins.allSkinImage[i].color.Equals(Color.white))));
 		}
-		Console.WriteLine("background " + ballManager.mainCamera.backgroundColor + ", ball texture " + Array.IndexOf(ballManager.allTextures, ballManager.ballonMaterial.mainTexture) + ", gravity " + Physics.gravity + ", time scale " + Time.timeScale);
+		Console.WriteLine("background " + ballManager.mainCamera.backgroundColor + ", ball texture " + Array.IndexOf(ballManager.allTextures, ballManager.ballonMaterial.mainTexture) + ", gravity " + Physics.gravity + ", time scale " + Time.timeScale.ToString(CultureInfo.InvariantCulture));
 		for (int i = 0; i < poolSize; i++) {
 			if (balls[i].gameObject.activeInHierarchy) {
 				Transform ball = balls[i].transform;
-				Console.WriteLine("ball " + i + " at " + ball.position + (ballManager.myBall[i].isKinematic ? " held" : " in flight") + (balls[i].stars ? ", star" : "") + ", layer " + balls[i].gameObject.layer + ", scale " + ball.localScale.x.ToString("0.00"));
+				Console.WriteLine("ball " + i + " at " + ball.position + (ballManager.myBall[i].isKinematic ? " held" : " in flight") + (balls[i].stars ? ", star" : "") + ", layer " + balls[i].gameObject.layer + ", scale " + ball.localScale.x.ToString("0.00", CultureInfo.InvariantCulture));
 			}
 		}
 		Console.WriteLine("basket at " + basket.transform.position);

@@ -5,6 +5,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 
@@ -461,7 +462,7 @@ namespace UnityEngine {
 		}
 
 		public override string ToString() {
-			return string.Format("({0:0.00}, {1:0.00}, {2:0.00})", x, y, z);
+			return string.Format(CultureInfo.InvariantCulture, "({0:0.00}, {1:0.00}, {2:0.00})", x, y, z);
 		}
 	}
 
@@ -494,7 +495,7 @@ namespace UnityEngine {
 		}
 
 		public override string ToString() {
-			return string.Format("RGBA({0:0.00}, {1:0.00}, {2:0.00}, {3:0.00})", r, g, b, a);
+			return string.Format(CultureInfo.InvariantCulture, "RGBA({0:0.00}, {1:0.00}, {2:0.00}, {3:0.00})", r, g, b, a);
 		}
 	}
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -17,6 +18,7 @@ public abstract class GameTest {
 	protected GameTest() {
 		Console.SetOut(output);
 		Environment.SetEnvironmentVariable("LC_ALL", "C");
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		UnityEngine.Random.InitState(7);
 		UnityPurchasing.paid = false;
 		scene = GameScene.FreshInstall();
