@@ -28,7 +28,7 @@ public class GameScene {
 	// The game's static fields as the process first had them, before any script ran.
 	static readonly Dictionary<FieldInfo, object> initialStatics = typeof(ScoreManagerScript).Assembly.GetTypes()
 		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-		.Where(f => !f.IsLiteral && !f.IsInitOnly && !f.DeclaringType.ContainsGenericParameters).ToDictionary(f => f, f => f.GetValue(null));
+		.Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
 
 	public Dictionary<string, GameObject> named = new Dictionary<string, GameObject>();
 	Dictionary<Type, MonoBehaviour> managers = new Dictionary<Type, MonoBehaviour>();
