@@ -13,7 +13,7 @@ namespace UnityEngine {
 
 	public static class Engine {
 
-		public class Timer {
+		internal class Timer {
 			public MonoBehaviour owner;
 			public string name;
 			public double at;
@@ -48,7 +48,7 @@ namespace UnityEngine {
 					Step(due);
 				}
 			}
-			List<MonoBehaviour> active = GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.Behaviours()).ToList();
+			List<MonoBehaviour> active = ActiveBehaviours();
 			foreach (MonoBehaviour mb in active.Where(mb => !mb.started)) {
 				mb.started = true;
 				Send(mb, "Start");
@@ -59,9 +59,13 @@ namespace UnityEngine {
 		}
 
 		public static void Broadcast(string message, params object[] args) {
-			foreach (MonoBehaviour mb in GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.Behaviours()).ToList()) {
+			foreach (MonoBehaviour mb in ActiveBehaviours()) {
 				Send(mb, message, args);
 			}
+		}
+
+		static List<MonoBehaviour> ActiveBehaviours() {
+			return GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.Behaviours()).ToList();
 		}
 
 		/// <summary>
