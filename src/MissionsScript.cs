@@ -40,7 +40,7 @@ public class MissionsScript : MonoBehaviour
         }
 
         perfect = PlayerPrefs.GetInt("perfect",0);
-        maxPerfect = PlayerPrefs.GetInt("maxPerfect",0);
+        maxPerfect = PlayerPrefs.GetInt("maxPerfectMissions",0);
         launchGame = PlayerPrefs.GetInt("countLaunch",0);
         // Done in Awake so the progress text reads "n / 35" before any Start runs.
         RefreshSlider();
@@ -219,7 +219,7 @@ public class MissionsScript : MonoBehaviour
     public void SetScore(int value)
     {
         PlayerPrefs.SetInt("perfect", perfect);
-        PlayerPrefs.SetInt("maxPerfect", maxPerfect);
+        PlayerPrefs.SetInt("maxPerfectMissions", maxPerfect);
 
         // Missions 8-15 map to valueScore[0..7]; value is the score of the finished game.
         if (value >= valueScore[0]  && !missionsFinish[8])

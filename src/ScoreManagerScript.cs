@@ -364,7 +364,7 @@ public class ScoreManagerScript : MonoBehaviour {
                     addScore = 10;
                 }
                 countSerie++;
-                missionsScript.CountMaxPerfect(countSerie);
+                missionsScript.CountMaxPerfect(countSerie - 1);
                 
                 if (countSerie >= 11) {
                     bigPerfect = true;

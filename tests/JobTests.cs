@@ -185,11 +185,14 @@ public class JobTests : GameTest {
 		Assert.False(scene.missions.missionsFinish[9]);
 		Assert.True(scene.scoreManager.allBalls[20].enabled);
 		Assert.Equal("3 / 35", scene.missions.textSlider[0].text);
+		Assert.Equal("MAX. PERFECT : 3", scene.scoreManager.maxPerfectEnd.text);
 
 		Play("press ScoreManagerScript.EquipSkin");
 		Assert.False(scene.scoreManager.popUpSkin.activeSelf);
 		Assert.Equal(20, PlayerPrefs.GetInt("lastPick", 0));
 		Assert.True(scene.balls[5].ballSkins.AllSkins[20].activeSelf);
+		Play("press PanelSkinsScript.ShowAll", "press PanelSkinsScript.SelectSkins 21");
+		Assert.Equal("3 / 5", scene.panelSkins.valueProgress.text);
 	}
 
 	[Fact]
