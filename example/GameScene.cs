@@ -124,7 +124,7 @@ public class GameScene {
 		foreach (RectTransform button in panelSkins.allBalls) {
 			new GameObject("ballon").AddComponent<Image>().transform.SetParent(button);
 		}
-		foreach (GameObject go in named.Values.Where(g => popups.Contains(g.name.TrimEnd("0123456789".ToCharArray())) && g.name != "noAds")) {
+		foreach (GameObject go in named.Values.Where(g => IsPopup(g) && g.name != "noAds")) {
 			go.SetActive(false);
 		}
 		foreach (Image image in named.Values.Select(g => g.GetComponent<Image>()).Where(i => i != null && i != scoreManager.circleBlue)) {
@@ -145,6 +145,10 @@ public class GameScene {
 		ballManager.torkMe = new Vector3(0, 0, -40);
 		ballManager.torkFront = new Vector3(40, 0, 0);
 		moveBasket.newColor = new Color(1, 0.6f, 0.2f, 1);
+	}
+
+	static bool IsPopup(GameObject go) {
+		return popups.Contains(go.name.TrimEnd("0123456789".ToCharArray()));
 	}
 
 	T Add<T>() where T : MonoBehaviour {
@@ -273,7 +277,7 @@ public class GameScene {
 
 	void Show() {
 		Console.WriteLine("labels: " + string.Join(", ", named.Values.Select(g => g.GetComponent<Text>()).Where(t => t != null && t.text != "").Select(t => t.gameObject.name + " \"" + t.text + "\"")));
-		Console.WriteLine("showing: " + string.Join(" ", named.Values.Where(g => popups.Contains(g.name.TrimEnd("0123456789".ToCharArray())) && g.activeInHierarchy).Select(g => g.name)));
+		Console.WriteLine("showing: " + string.Join(" ", named.Values.Where(g => IsPopup(g) && g.activeInHierarchy).Select(g => g.name)));
 		Console.WriteLine("images: " + string.Join(" ", named.Values.Select(g => g.GetComponent<Image>()).Where(i => i != null && i.enabled).Select(i => i.gameObject.name)) +
 			"; continue circle " + scoreManager.circleBlue.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) + "; gift button " + (starsGame.buttonGift.enabled ? "on" : "off") + "; banner " + (AdinCube.Banner.shown ? "shows" : "hidden"));
 		Console.WriteLine("animations: " + string.Join(" ", named.Values.Select(g => g.GetComponent<Animator>()).Where(a => a != null && a.state != null).Select(a => a.gameObject.name + "=" + a.state)));
