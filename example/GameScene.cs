@@ -241,6 +241,12 @@ public class GameScene {
 			Touch(false, new Touch { position = new Vector3(numbers[0], numbers[1], 0), phase = TouchPhase.Began },
 				new Touch { position = new Vector3(numbers[2], numbers[3], 0), phase = TouchPhase.Moved });
 			return this;
+		case "fingers":
+			EventSystem.current.pointerOverButton = false;
+			Input.touches = Enumerable.Range(0, numbers.Length / 3).Select(i => new Touch { position = new Vector3(numbers[i * 3], numbers[i * 3 + 1], 0), phase = words[i * 3 + 3] == "moved" ? TouchPhase.Moved : TouchPhase.Began }).ToArray();
+			Engine.Frame(1f / 60);
+			Input.touches = new Touch[0];
+			return this;
 		case "wait":
 			Wait(numbers[0]);
 			return this;

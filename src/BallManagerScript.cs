@@ -214,6 +214,7 @@ public class BallManagerScript : MonoBehaviour {
 
 		if (procLine) {
 			spawnSide = savSpawn;
+			direction = spawnSide < 35;
 			// Within a run, side balls also set fromTop.
 			if (spawnSide < 70) {
 				fromTop = true;

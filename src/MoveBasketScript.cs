@@ -165,7 +165,11 @@ public class MoveBasketScript : MonoBehaviour
 
             if (Input.touchCount > 0)
             {
-                // sav can be beyond touchCount if fingers lift, in which case GetTouch throws.
+                // When fingers lift, sav falls back to the last finger still down.
+                if (sav >= Input.touchCount)
+                {
+                    sav = Input.touchCount - 1;
+                }
                 if (Input.GetTouch(sav).phase == TouchPhase.Moved)
                 {
 

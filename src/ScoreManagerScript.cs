@@ -316,6 +316,7 @@ public class ScoreManagerScript : MonoBehaviour {
                     BallScript.isFire = false;
                     moveBasketScript.NormalBasket();
                 }
+                bigPerfect = false;
                 countSerie = 1;
                 animCanvas.Play("popStars", 0, 0);
                 starsScript.MyStars++;

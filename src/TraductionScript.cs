@@ -24,7 +24,7 @@ public class TraductionScript : MonoBehaviour {
     /// is returned.
     /// </summary>
     public string GetString(int pos) {
-        if (language == "ChineseSimplified" || language == "ChineseTraditional") {
+        if (language == "Chinese" || language == "ChineseSimplified" || language == "ChineseTraditional") {
             return chinese[pos];
         } else if (language == "French") {
             return french[pos];

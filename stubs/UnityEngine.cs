@@ -555,7 +555,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum SystemLanguage { ChineseSimplified, ChineseTraditional, English, French }
+	public enum SystemLanguage { Chinese, ChineseSimplified, ChineseTraditional, English, French }
 
 	public enum RuntimePlatform { OSXPlayer, IPhonePlayer, LinuxPlayer }
 
@@ -581,6 +581,8 @@ namespace UnityEngine {
 					return SystemLanguage.ChineseSimplified;
 				} else if (locale.StartsWith("zh_TW") || locale.StartsWith("zh_HK")) {
 					return SystemLanguage.ChineseTraditional;
+				} else if (locale.StartsWith("zh")) {
+					return SystemLanguage.Chinese;
 				}
 				return SystemLanguage.English;
 			}

@@ -30,6 +30,8 @@ public class JobTests : GameTest {
 	public void TouchesMoveTheBasketButNotJustAfterAGameOver() {
 		Play("tap 400 300");
 		Assert.Equal(new Vector3(0, 4, 0), scene.basket.transform.position);
+		Play("fingers 300 300 began 500 300 began", "fingers 300 320 moved");
+		Assert.Equal(new Vector3(-2, 4.4f, 0), scene.basket.transform.position);
 		Play("drag 400 300 500 350");
 		Assert.Equal(new Vector3(2, 5, 0), scene.basket.transform.position);
 
@@ -242,6 +244,9 @@ public class JobTests : GameTest {
 		Assert.Equal("MEILLEUR SCORE : 0", scene.scoreManager.bestScoreMenu.text);
 		Assert.Equal("NOUVEAU RECORD", scene.scoreManager.newRecordText.text);
 		Environment.SetEnvironmentVariable("LC_ALL", "zh_TW.UTF-8");
+		Play("relaunch");
+		Assert.Equal("最高分 : 0", scene.scoreManager.bestScoreMenu.text);
+		Environment.SetEnvironmentVariable("LC_ALL", "zh");
 		Play("relaunch");
 		Assert.Equal("最高分 : 0", scene.scoreManager.bestScoreMenu.text);
 		Environment.SetEnvironmentVariable("LC_ALL", "C");
