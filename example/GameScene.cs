@@ -217,10 +217,10 @@ public class GameScene {
 		}
 	}
 
-	void Touch(bool onButton, params Touch[] touches) {
+	void Touch(bool onButton, params Touch[][] frames) {
 		EventSystem.current.pointerOverButton = onButton;
-		foreach (Touch touch in touches) {
-			Input.touches = new[] { touch };
+		foreach (Touch[] touches in frames) {
+			Input.touches = touches;
 			Engine.Frame(1f / 60);
 		}
 		Input.touches = new Touch[0];
@@ -235,17 +235,14 @@ public class GameScene {
 		float[] numbers = words.Skip(1).Select(w => float.TryParse(w, NumberStyles.Float, CultureInfo.InvariantCulture, out float n) ? n : float.NaN).ToArray();
 		switch (words.FirstOrDefault()) {
 		case "tap":
-			Touch(words.Length > 3 && words[3] == "ui", new Touch { position = new Vector3(numbers[0], numbers[1], 0), phase = TouchPhase.Began });
+			Touch(words.Length > 3 && words[3] == "ui", new[] { new Touch { position = new Vector3(numbers[0], numbers[1], 0), phase = TouchPhase.Began } });
 			return this;
 		case "drag":
-			Touch(false, new Touch { position = new Vector3(numbers[0], numbers[1], 0), phase = TouchPhase.Began },
-				new Touch { position = new Vector3(numbers[2], numbers[3], 0), phase = TouchPhase.Moved });
+			Touch(false, new[] { new Touch { position = new Vector3(numbers[0], numbers[1], 0), phase = TouchPhase.Began } },
+				new[] { new Touch { position = new Vector3(numbers[2], numbers[3], 0), phase = TouchPhase.Moved } });
 			return this;
 		case "fingers":
-			EventSystem.current.pointerOverButton = false;
-			Input.touches = Enumerable.Range(0, numbers.Length / 3).Select(i => new Touch { position = new Vector3(numbers[i * 3], numbers[i * 3 + 1], 0), phase = words[i * 3 + 3] == "moved" ? TouchPhase.Moved : TouchPhase.Began }).ToArray();
-			Engine.Frame(1f / 60);
-			Input.touches = new Touch[0];
+			Touch(false, Enumerable.Range(0, numbers.Length / 3).Select(i => new Touch { position = new Vector3(numbers[i * 3], numbers[i * 3 + 1], 0), phase = words[i * 3 + 3] == "moved" ? TouchPhase.Moved : TouchPhase.Began }).ToArray());
 			return this;
 		case "wait":
 			Wait(numbers[0]);
