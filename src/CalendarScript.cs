@@ -51,7 +51,7 @@ public class CalendarScript : MonoBehaviour {
 		int hours = 24 - System.DateTime.Now.Hour - 1;
 		int minutes = 60 - System.DateTime.Now.Minute - 1;
 		int seconds = 60 - System.DateTime.Now.Second;
-		timeReward = ReadTimestamp("timeCalendar", UnbiasedTime.Instance.Now().AddHours((double)hours).AddMinutes((double)minutes).AddSeconds((double)seconds));
+		timeReward = ReadTimestamp("timeCalendar", UnbiasedTime.Instance.Now().AddHours(hours).AddMinutes(minutes).AddSeconds(seconds));
 		WriteTimestamp("timeCalendar", timeReward);
 	}
 
