@@ -128,9 +128,9 @@ public class CalendarScript : MonoBehaviour {
 	private System.DateTime ReadTimestamp(string key, System.DateTime defaultValue)
 	{   
 		// "0" means nothing stored; the value is DateTime.ToBinary output.
-		long tempval = System.Convert.ToInt64(PlayerPrefs.GetString (key,"0"));
-		if (tempval == 0) return defaultValue;
-		return System.DateTime.FromBinary(tempval);
+		long persisted = System.Convert.ToInt64(PlayerPrefs.GetString (key,"0"));
+		if (persisted == 0) return defaultValue;
+		return System.DateTime.FromBinary(persisted);
 	}
 
 	private void WriteTimestamp(string key, System.DateTime time)

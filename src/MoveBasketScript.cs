@@ -34,7 +34,7 @@ public class MoveBasketScript : MonoBehaviour
     public GameObject noAds;
     public ParticleSystem particlesSystem;
     public BallManagerScript ballManager;
-    int sav;
+    int followedTouch;
     Vector3 newPos;
     bool newClick = false;
     bool gameStarted = false;
@@ -148,7 +148,7 @@ public class MoveBasketScript : MonoBehaviour
                 if (Input.GetTouch(i).phase == TouchPhase.Began)
                 {
                     // Remembers which touch began last; later move events follow only that finger.
-                    sav = i;
+                    followedTouch = i;
                     
                     RaycastHit hit;
                     Ray ray = Camera.main.ScreenPointToRay(Input.GetTouch(i).position);
@@ -165,16 +165,16 @@ public class MoveBasketScript : MonoBehaviour
 
             if (Input.touchCount > 0)
             {
-                // When fingers lift, sav falls back to the last finger still down.
-                if (sav >= Input.touchCount)
+                // When fingers lift, followedTouch falls back to the last finger still down.
+                if (followedTouch >= Input.touchCount)
                 {
-                    sav = Input.touchCount - 1;
+                    followedTouch = Input.touchCount - 1;
                 }
-                if (Input.GetTouch(sav).phase == TouchPhase.Moved)
+                if (Input.GetTouch(followedTouch).phase == TouchPhase.Moved)
                 {
 
                     RaycastHit hit2;
-                    Ray ray2 = Camera.main.ScreenPointToRay(Input.GetTouch(sav).position);
+                    Ray ray2 = Camera.main.ScreenPointToRay(Input.GetTouch(followedTouch).position);
                     if (Physics.Raycast(ray2, out hit2,200f,256))
                     {
                         newPos = hit2.point + offset;

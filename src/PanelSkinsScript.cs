@@ -79,8 +79,8 @@ public class PanelSkinsScript : MonoBehaviour
 
     void PopPanel(int value)
     {
-        int xVal = 0;
-        int yVal = 0;
+        int goal = 0;
+        int progress = 0;
         string textToPrint = string.Empty;
 
         // Only mission skins (8 and up) open the popup; 1-7 are bought directly.
@@ -101,32 +101,32 @@ public class PanelSkinsScript : MonoBehaviour
             print("score");
             // Mission indices are offset to their threshold arrays, e.g. skin 10 shows
             // valueScore[2].
-            xVal = missionsScript.valueScore[value - 8];
-            yVal = PlayerPrefs.GetInt("bestScore",0);
+            goal = missionsScript.valueScore[value - 8];
+            progress = PlayerPrefs.GetInt("bestScore",0);
             textToPrint = allText[0];
         }
 
         else if (value >= 16 && value <= 19)
         {
             print("perfect");
-            xVal = missionsScript.valuePerfect[value - 16];
-            yVal = missionsScript.perfect;
+            goal = missionsScript.valuePerfect[value - 16];
+            progress = missionsScript.perfect;
             textToPrint = allText[1];
         }
 
         else if (value >= 20 && value <= 23)
         {
             print("max perfect");
-            xVal = missionsScript.valueMaxPerfect[value - 20];
-            yVal = missionsScript.maxPerfect;
+            goal = missionsScript.valueMaxPerfect[value - 20];
+            progress = missionsScript.maxPerfect;
             textToPrint = allText[2];
         }
 
         else if (value >= 24 && value <= 27)
         {
             print("launch game");
-            xVal = missionsScript.valueLaunch[value - 24];
-            yVal = missionsScript.launchGame;
+            goal = missionsScript.valueLaunch[value - 24];
+            progress = missionsScript.launchGame;
             textToPrint = allText[3];
         }
             
@@ -141,16 +141,16 @@ public class PanelSkinsScript : MonoBehaviour
         // Retention hides the slider, so it is re-enabled here for progress missions.
         if (value >= 8 && value <= 27)
         {
-            explain.text = textToPrint + " " + xVal;
-            valueProgress.text = yVal + " / " + xVal;
+            explain.text = textToPrint + " " + goal;
+            valueProgress.text = progress + " / " + goal;
 
             if(!sliderPop.gameObject.activeInHierarchy)
             {
                 sliderPop.gameObject.SetActive(true);
             }
 
-            sliderPop.maxValue = xVal;
-            sliderPop.value = yVal;
+            sliderPop.maxValue = goal;
+            sliderPop.value = progress;
         }
 
         HideBallonPopUp();

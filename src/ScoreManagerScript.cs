@@ -136,8 +136,8 @@ public class ScoreManagerScript : MonoBehaviour {
     /// A false result removes the continue buttons and leaves only retry, so a declined or failed
     /// ad cannot be offered a second time in the same run.
     /// </summary>
-    public void RewardPlayer(bool isTrue) {
-        if (isTrue) {
+    public void RewardPlayer(bool rewarded) {
+        if (rewarded) {
             bigPerfect = false;
             moveBasketScript.NormalBasket();
             rewardedOnce = true;

@@ -256,9 +256,9 @@ namespace CompleteProject
 
         public static void Send(decimal price, string currency)
         {
-            string lat = SystemInfo.deviceModel;
+            string deviceModel = SystemInfo.deviceModel;
 
-            string url = "http://affiliate.example/aff_lsr?offer_id=OFFER_ID&aff_id=AFFILIATE_ID&adv_sub=" + currency + "&adv_sub2=" + lat.Replace(" ", string.Empty) + "&amount=" + price;
+            string url = "http://affiliate.example/aff_lsr?offer_id=OFFER_ID&aff_id=AFFILIATE_ID&adv_sub=" + currency + "&adv_sub2=" + deviceModel.Replace(" ", string.Empty) + "&amount=" + price;
 
 
             WWW www = new WWW(url);
